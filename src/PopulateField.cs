@@ -120,13 +120,13 @@ public class PopulateField : MonoBehaviour
         }
 
 
-        // The count is checked only between full sweeps, so the total can exceed bushesCount by
-        // part of a sweep. The loop ends only after enough rays have hit.
+        // Sweeps go on until bushesCount bushes stand. The loop ends only after enough rays have
+        // hit.
         while (bushesToGenerate > 0) // infinite fail
         {
-            for (int i = 0; i < slice; i++)
+            for (int i = 0; i < slice && bushesToGenerate > 0; i++)
             {
-                for (int j = 0; j < slice; j++)
+                for (int j = 0; j < slice && bushesToGenerate > 0; j++)
                 {
                     // The point is jittered ±1 cell around each grid point.
                     pos.x = boundMin.x + i * kernelConst - kernelConst + Random.value * kernelSize;

@@ -162,41 +162,33 @@ public class Statistics : MonoBehaviour {
 	}
 	void updateBarsValues()
 	{
-		// Speed bars are scaled to absoluteMaxSpeed. Acceleration and nitro current bars are
-		// scaled to the car's own maximum instead.
+		// Every bar is scaled to its absolute maximum.
 		maxSpeedBar.value =  maxMaxSpeed/absoluteMaxSpeed;
 		currentSpeed.value = actualMaxSpeed/absoluteMaxSpeed;
 		upgradeSpeed.value = actualMaxSpeed/absoluteMaxSpeed;
 
 		maxAcceBar.value =  maxAcceleration/ absoluteAcceleration;
-		currentAcce.value = actualAcceleration/maxAcceleration;
-		upgradeAcce.value =actualAcceleration/maxAcceleration;
+		currentAcce.value = actualAcceleration/absoluteAcceleration;
+		upgradeAcce.value =actualAcceleration/absoluteAcceleration;
 
 		maxNitroBar.value =  maxNitro/absoluteNitro;
-		currentNitro.value =actualNitro/maxNitro;
-		upgradeNitro.value =actualNitro/maxNitro;
+		currentNitro.value =actualNitro/absoluteNitro;
+		upgradeNitro.value =actualNitro/absoluteNitro;
 
 	}
 	void upgradeGainValues()
 	{
-		string p = carNo.ToString () + up;
-		int[] levels = new int[]{1,1,1};
-		if (PlayerPrefs.HasKey(p)) {
-			levels = PlayerPrefsX.GetIntArray (p);
-		}
-	
-		// The gain is recomputed from the already-raised current value. With level 2, max 0.8,
-		// current 0.56 and 5 prices: 2*0.24/5+0.56 = 0.656.
-		gainSpeed = levels[0]*(maxSpeedBar.value - currentSpeed.value)/upgradeSpeedPrices.Length+currentSpeed.value;
-		gainAcc = levels[1]*(maxAcceBar.value - currentAcce.value)/upgradeAccePrices.Length+currentAcce.value;
-		gainNitro = levels[2]*(maxNitroBar.value - currentNitro.value)/upgradeNitroPrices.Length+currentNitro.value;
+		// The next upgrade adds the one step that Start uses. With max 0.8, current 0.56 and 5
+		// prices: 0.06+0.56 = 0.62.
+		gainSpeed = speedValueDividendum+currentSpeed.value;
+		gainAcc = acceValueDividendum+currentAcce.value;
+		gainNitro = nitroValueDividendum+currentNitro.value;
 
 	}
 	//levelsEach[0] = speed, 1 = acceleration, 2, nitro
 
 	public void improveSpeed()
 	{
-		// The level must be stored before upgradeGainValues reads it back.
 		int improveWhichField = 0;
 		improveValues (improveWhichField);
 		// This sets the bar to gainSpeed.
@@ -243,6 +235,7 @@ public class Statistics : MonoBehaviour {
 	private float Pos;
 	public void onOpenColorButtons()
 	{
+		Pos = 0;
 		colorButton.GetComponentInChildren<UISprite> ().color = paints [0];
 		colorButton.GetComponent<colorChanger> ().colorNumber = 0;
 

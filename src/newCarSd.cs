@@ -5,9 +5,9 @@ public class newCarSd : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
         // Without the saved key the AudioSource keeps its inspector volume.
-        if (PlayerPrefs.HasKey("fxvol"))
+        if (CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.HasKey("fxvol"))
         {
-            GetComponent<AudioSource>().volume = PlayerPrefs.GetFloat("fxvol");
+            GetComponent<AudioSource>().volume = CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.GetFloat("fxvol");
         }
     }
 	

@@ -60,8 +60,8 @@ public class CameraController : MonoBehaviour
 	/// </summary>
 	void Start()
 	{
-		if (PlayerPrefs.HasKey ("engVol")) {
-			engVolRedux = PlayerPrefs.GetFloat ("engVol");
+		if (CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.HasKey ("engVol")) {
+			engVolRedux = CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.GetFloat ("engVol");
 		} else {
 			engVolRedux = 0.5f;
 		}

@@ -78,13 +78,13 @@ namespace EVP
 				
 			}
 			
-			// The upgrade key is the car number plus "up"; the stored int array holds the upgrade
-			// level in slot 0 and a flag in slot 2.
+			// The upgrade key is the car number plus "up"; the stored int array holds the speed,
+			// acceleration and nitro levels, and nitro level 1 is no upgrade.
 			int tempcarNumber = gameObject.GetComponent<RaceColorChanger>().thisCarNumber-1;
 			string isUp = (tempcarNumber+1).ToString() + "up";
 				
 			// Nitro drain factor drops linearly with upgrade level. Example: nitroMaths 2000 and
-			// 5000 give diff 0.1 per level, so level 3 without the flag gives 1 - 0.2 - 0.2 = 0.6.
+			// 5000 give diff 0.1 per level, so nitro level 3 gives 1 - 0.2 - 0.2 = 0.6.
 			float diff = (nitroMaths[1]-nitroMaths[0])/30000;
 		
 			int[] tempInt = new int[3];
@@ -92,7 +92,7 @@ namespace EVP
 			if(PlayerPrefs.HasKey(isUp)){
 				tempInt = PlayerPrefsX.GetIntArray(isUp);
 					if(tempInt[2] !=1){
-							nitroModifier = 1-nitroMaths[0]/10000-((tempInt[0]-1)*diff);
+							nitroModifier = 1-nitroMaths[0]/10000-((tempInt[2]-1)*diff);
 					}
 					else{
 						nitroModifier = 1-nitroMaths[0]/10000;
@@ -327,7 +327,7 @@ namespace EVP
 			// Flip recovery: a car rolled past 160 degrees for over two seconds and slower than 20
 			// km/h is set upright. This shares counter with the destruction bonus timer.
 			if (transform.eulerAngles.z > 160) {
-				if (transform.eulerAngles.z > -160) {
+				if (transform.eulerAngles.z < 200) {
 					counter += Time.deltaTime;
 					if (counter > 2) {
 						if (GetComponent<Rigidbody>().velocity.magnitude * 3.6f < 20f) {
@@ -458,8 +458,7 @@ namespace EVP
 
 			if (other.tag == "rampa") {
 				if (GetComponent<Rigidbody>().velocity.magnitude * 3.6f > 60f) {
-						GetComponent<Rigidbody>().constraints = RigidbodyConstraints.FreezeRotationX;
-						GetComponent<Rigidbody>().constraints = RigidbodyConstraints.FreezeRotationZ;
+						GetComponent<Rigidbody>().constraints = RigidbodyConstraints.FreezeRotationX | RigidbodyConstraints.FreezeRotationZ;
 				}
 			
 			}

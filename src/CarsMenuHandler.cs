@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class CarsMenuHandler : MonoBehaviour {
+
+	/// <summary>
+	/// The car class to show, one-based.
+	/// </summary>
+	public static int classToShow;
+}

@@ -1,0 +1,6 @@
+// Stand-in for the Amplify Color camera effect: a component that grades nothing.
+using UnityEngine;
+
+public class AmplifyColorEffect : MonoBehaviour
+{
+}
