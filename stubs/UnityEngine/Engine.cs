@@ -185,9 +185,10 @@ namespace UnityEngine
 			if (!root && !o.activeSelf)
 				return;
 			foreach (Component c in o.components.ToArray())
-				if (on && !c.awake)
-					Wake(c);
-				else if (c is Behaviour b && b.enabled && c.awake)
+				if (!c.awake) {
+					if (on && building == 0)
+						Wake(c);
+				} else if (c is Behaviour b && b.enabled)
 					Call(c, on ? "OnEnable" : "OnDisable");
 			foreach (Transform child in o.transform.children.ToArray())
 				Walk(child.gameObject, on, false);
