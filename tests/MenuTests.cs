@@ -338,17 +338,9 @@ public class MenuTests : Scene
 			Add<SliderTextShow>(speed.gameObject, s => s.add = " km/h");
 		});
 		Host.Frame();
-		drive.gameObject.SendMessage("ShowValue", 2f);
-		Assert.Equal("RWD", drive.text);
-		drive.gameObject.SendMessage("ShowValue", 3.7f);
-		Assert.Equal("AWD", drive.text);
-		drive.gameObject.SendMessage("ShowValue", 4f);
-		Assert.Equal("AWD", drive.text);
-		gear.gameObject.SendMessage("ShowValue", 1f);
-		Assert.Equal("AUTO", gear.text);
-		gear.gameObject.SendMessage("ShowValue", 3f);
-		Assert.Equal("AUTO", gear.text);
-		speed.gameObject.SendMessage("ShowValue", 50f);
-		Assert.Equal("50 km/h", speed.text);
+		foreach (var (text, value, shown) in new[] { (drive, 2f, "RWD"), (drive, 3.7f, "AWD"), (drive, 4f, "AWD"), (gear, 1f, "AUTO"), (gear, 3f, "AUTO"), (speed, 50f, "50 km/h") }) {
+			text.gameObject.SendMessage("ShowValue", value);
+			Assert.Equal(shown, text.text);
+		}
 	}
 }
