@@ -34,9 +34,7 @@ namespace UnityEngine
 		/// </summary>
 		public static void Reset()
 		{
-			foreach (GameObject o in Engine.objects.ToArray())
-				Engine.Forget(o);
-			Engine.routines.Clear();
+			ClearScene();
 			Engine.loads.Clear();
 			PlayerPrefs.DeleteAll();
 			axes.Clear();
@@ -76,11 +74,16 @@ namespace UnityEngine
 		/// </summary>
 		public static void Load(int buildIndex)
 		{
+			ClearScene();
+			Engine.scene = buildIndex;
+			Build(() => sceneBuilder?.Invoke(buildIndex));
+		}
+
+		static void ClearScene()
+		{
 			foreach (GameObject o in Engine.objects.ToArray())
 				Engine.Forget(o);
 			Engine.routines.Clear();
-			Engine.scene = buildIndex;
-			Build(() => sceneBuilder?.Invoke(buildIndex));
 		}
 
 		/// <summary>
