@@ -35,7 +35,7 @@ public class moveToTuningPoint : MonoBehaviour {
         }else
         {
             // Going back stops at the fraction the forward run started from.
-            if (percentage  > (float)startFromThis / movePoints.Length )
+            if (percentage  > (float)startFromThis / (movePoints.Length - 1) )
             {
                 percentage -= Time.deltaTime;
                 iTween.PutOnPath(gameObject, movePoints, percentage);
@@ -62,8 +62,8 @@ public class moveToTuningPoint : MonoBehaviour {
         goBack = true;
     }
     /// <summary>
-    /// Starts from the nearest point, excluding the last, as a fraction i/Length; nearest point 2
-    /// of 5 starts at 0.4.
+    /// Starts from the nearest point, excluding the last, at its own fraction i/(Length - 1); nearest
+    /// point 2 of 5 starts at 0.5.
     /// </summary>
     void OnEnable()
     {
@@ -76,6 +76,6 @@ public class moveToTuningPoint : MonoBehaviour {
                 precDist = dist;
             }
         }
-        percentage = (float)startFromThis / movePoints.Length ;
+        percentage = (float)startFromThis / (movePoints.Length - 1) ;
     }
 }

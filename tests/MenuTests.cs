@@ -298,23 +298,30 @@ public class MenuTests : Scene
 		Assert.Equal(yaw + 20, t.eulerAngles.y, 2);
 	}
 
-	[Fact]
-	public void TuningCameraThereAndBackThenOrbit()
+	// The garage camera at a place, its path five points at p_i = origin + i step.
+	static moveToTuningPoint TuningCamera(Vector3 at, Vector3 origin, Vector3 step)
 	{
 		moveToTuningPoint m = null;
 		Host.Build(() => {
 			Transform look = Go("Look").transform;
 			GameObject cam = Go("Cam");
-			cam.transform.position = new Vector3(1, 0, 1);
+			cam.transform.position = at;
 			Add<CamMouseOrbit>(cam, o => {
 				o.target = look;
 				o.enabled = false;
 			});
 			m = Add<moveToTuningPoint>(cam, p => {
 				p.lookTarget = look;
-				p.movePoints = Points(Enumerable.Range(0, 5).Select(i => new Vector3(i * 10, 0, 0)).ToArray());
+				p.movePoints = Points(Enumerable.Range(0, 5).Select(i => origin + step * i).ToArray());
 			});
 		});
+		return m;
+	}
+
+	[Fact]
+	public void TuningCameraThereAndBackThenOrbit()
+	{
+		moveToTuningPoint m = TuningCamera(new Vector3(1, 0, 1), Vector3.zero, new Vector3(10, 0, 0));
 		Host.Run(1.1f);
 		Assert.Equal(40, m.transform.position.x, 3);
 		m.onBackToWhereIWas();
@@ -322,6 +329,20 @@ public class MenuTests : Scene
 		Assert.InRange(m.transform.position.x, 19, 21);
 		Host.Run(0.6f);
 		Assert.Equal(0, m.transform.position.x, 3);
+		Assert.Equal((true, false), (m.GetComponent<CamMouseOrbit>().enabled, m.enabled));
+	}
+
+	[Fact]
+	public void TuningCameraStartsAndStopsAtTheNearestPointsOwnPlace()
+	{
+		moveToTuningPoint m = TuningCamera(new Vector3(19, 6, 1), new Vector3(0, 5, -20), new Vector3(10, 0, 10));
+		Host.Frame();
+		Transform t = m.transform;
+		Assert.InRange(t.position.x, 20.01f, 29.99f);
+		Assert.Equal(t.position.x - 20, t.position.z, 3);
+		m.onBackToWhereIWas();
+		Host.Run(0.5f);
+		Assert.Equal(0, Vector3.Distance(t.position, new Vector3(20, 5, 0)), 3);
 		Assert.Equal((true, false), (m.GetComponent<CamMouseOrbit>().enabled, m.enabled));
 	}
 

@@ -60,21 +60,15 @@ public class iTween : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The point at that fraction of the path's length.
+	/// The point at that fraction of the path; each leg takes an equal share, so point i of n lies at i/(n-1).
 	/// </summary>
 	static Vector3 PointOnPath(Vector3[] points, float percent)
 	{
-		float length = 0;
-		for (int i = 0; i < points.Length - 1; i++)
-			length += Vector3.Distance(points[i], points[i + 1]);
-		float left = Mathf.Clamp01(percent) * length;
-		for (int i = 0; i < points.Length - 1; i++) {
-			float d = Vector3.Distance(points[i], points[i + 1]);
-			if (d > 0 && left <= d)
-				return Vector3.Lerp(points[i], points[i + 1], left / d);
-			left -= d;
-		}
-		return points[points.Length - 1];
+		if (points.Length < 2)
+			return points[0];
+		float along = Mathf.Clamp01(percent) * (points.Length - 1);
+		int leg = Math.Min((int)along, points.Length - 2);
+		return Vector3.Lerp(points[leg], points[leg + 1], along - leg);
 	}
 
 	float Arg(string name, float otherwise) => args.ContainsKey(name) ? Convert.ToSingle(args[name]) : otherwise;
