@@ -195,6 +195,17 @@ public class RaceTests : Scene
 		Assert.False(r.op.flames[1].isPlaying);
 	}
 
+	// The slot shows the points; none of them is nitro until some two seconds have passed.
+	static void ShowsThenBanks(R r, GameObject slot, string points, float after, float nitro)
+	{
+		Assert.True(slot.activeSelf);
+		Assert.Equal(points, slot.transform.GetChild(0).GetComponent<UILabel>().text);
+		Host.Run(1.9f);
+		Assert.Equal(0, r.op.currentNitro);
+		Host.Run(after);
+		Assert.Equal(nitro, r.op.currentNitro, 3);
+	}
+
 	[Fact]
 	public void DestructionShows500ThenBanksHalfANitro()
 	{
@@ -203,12 +214,7 @@ public class RaceTests : Scene
 		Host.Frame();
 		r.car.SendMessage("OnTriggerEnter", d);
 		Host.Frame();
-		Assert.True(r.slot2.activeSelf);
-		Assert.Equal("500", r.slot2.transform.GetChild(0).GetComponent<UILabel>().text);
-		Host.Run(1.9f);
-		Assert.Equal(0, r.op.currentNitro);
-		Host.Run(.2f);
-		Assert.Equal(.5f, r.op.currentNitro, 3);
+		ShowsThenBanks(r, r.slot2, "500", .2f, .5f);
 	}
 
 	[Fact]
@@ -225,13 +231,8 @@ public class RaceTests : Scene
 			r.car.SendMessage("OnTriggerStay", e);
 			Host.Frame();
 		}
-		Assert.True(r.slot4.activeSelf);
-		Assert.Equal("200", r.slot4.transform.GetChild(0).GetComponent<UILabel>().text);
 		r.car.SendMessage("OnTriggerExit", e);
-		Host.Run(1.9f);
-		Assert.Equal(0, r.op.currentNitro);
-		Host.Run(.3f);
-		Assert.Equal(.2f, r.op.currentNitro, 3);
+		ShowsThenBanks(r, r.slot4, "200", .3f, .2f);
 	}
 
 	[Fact]
