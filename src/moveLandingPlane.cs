@@ -26,9 +26,9 @@ public class moveLandingPlane : MonoBehaviour {
             // call throws.
             movingPath[i] = GameObject.Find("LandingPhase (" + i + ")").GetComponent<Transform>();
 
-            iTween.MoveTo(gameObject, iTween.Hash("path", movingPath, "time",  200, "orientToPath", true, "lookahead", 0.01f, "lookTime", 0.01f));
-
         }
+
+        iTween.MoveTo(gameObject, iTween.Hash("path", movingPath, "time",  200, "orientToPath", true, "lookahead", 0.01f, "lookTime", 0.01f));
 	}
 	
 	// Update is called once per frame
@@ -43,7 +43,7 @@ public class moveLandingPlane : MonoBehaviour {
             if (counter[i] > 1)
             {
                 alpha[i] += Time.deltaTime;
-                alpha[i] = Mathf.Clamp(alpha[0], 0, 1);
+                alpha[i] = Mathf.Clamp(alpha[i], 0, 1);
                 if (alpha[i] == 1)
                 {
                     counter[i] = 0;
@@ -52,7 +52,7 @@ public class moveLandingPlane : MonoBehaviour {
             if (counter[i] < 1)
             {
                 alpha[i] -= Time.deltaTime;
-                alpha[i] = Mathf.Clamp(alpha[0], 0, 1);
+                alpha[i] = Mathf.Clamp(alpha[i], 0, 1);
             }
         }
         flashlights[0].SetColor("_TintColor", new Color(1, 0, 0, alpha[0]));

@@ -178,16 +178,17 @@ namespace EVP
             if (ActiveTiltControl == 1 || ActiveTiltControl == 3)
             {
                 float newRot = 0;
-                if (LowPassAccelerometer().x < .6f || LowPassAccelerometer().x > -.6f)
+                float tilt = LowPassAccelerometer().x;
+                if (tilt < .6f || tilt > -.6f)
                 { // linear interpolation
                     // Linear roll: at x = 0.6 this gives -20 degrees, matching the fixed angle
                     // used past that point.
-                    newRot = -33.333332f * LowPassAccelerometer().x;
+                    newRot = -33.333332f * tilt;
                 }
                 // fixed angles
-                if (LowPassAccelerometer().x >= .6f)
+                if (tilt >= .6f)
                     newRot = -20;
-                if (LowPassAccelerometer().x <= -.6f)
+                if (tilt <= -.6f)
                     newRot = 20;
                 // Pitch and yaw from LookAt are kept; only the roll is replaced.
                 self.eulerAngles = new Vector3(self.eulerAngles.x, self.eulerAngles.y, newRot);
