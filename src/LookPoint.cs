@@ -2,11 +2,6 @@ using UnityEngine;
 
 public class LookPoint : MonoBehaviour {
 
-	public LookPoint()
-	{
-	}
-
-
 	/// <summary>
 	/// Cyan editor-only marker for look targets. It has no effect at runtime.
 	/// </summary>

@@ -2,9 +2,6 @@ using UnityEngine;
 
 public class MovePoint : MonoBehaviour {
 
-	public MovePoint()
-	{
-	}
 	/// <summary>
 	/// Magenta editor-only marker for path points. It has no effect at runtime.
 	/// </summary>

@@ -3,10 +3,6 @@ using UnityEngine;
 
 public class PopulateField : MonoBehaviour
 {
-	public PopulateField()
-	{
-	}
-
 	public GameObject bush;
 
     public int bushesCount = 10000;

@@ -2,11 +2,6 @@ using UnityEngine;
 
 public class SenseTheFuckingClick : MonoBehaviour {
 
-	public SenseTheFuckingClick()
-	{
-	}
-
-
 	private Camera uicam;
 
 	private Vector3 fp;

@@ -3,11 +3,6 @@ using UnityEngine;
 public class SparkleAround : MonoBehaviour {
 	public ParticleSystem sparkles;
 
-	public SparkleAround()
-	{
-	}
-
-
 	// Use this for initialization
 	void Start () {
 

@@ -6,10 +6,6 @@ using UnityEngine;
 /// </summary>
 public class Statistics : MonoBehaviour {
 
-	public Statistics()
-	{
-	}
-
 	[Header("this car number")]
 	public int carNo;
 	[Header("Hide Color Chose?")]
