@@ -80,8 +80,7 @@ public class GoToLevelWith : MonoBehaviour {
 
 		if(PlayerPrefs.HasKey(levelNumber.ToString()))
 		{
-			int[] tmp = new int[3];
-			tmp = PlayerPrefsX.GetIntArray(levelNumber.ToString());
+			int[] tmp = PlayerPrefsX.GetIntArray(levelNumber.ToString());
 			// The saved array needs three entries; a 1 marks an earned star, and other stars stay
 			// untouched.
 			for(int i=0 ; i<3 ;i++ )

@@ -67,8 +67,7 @@ public class Statistics : MonoBehaviour {
 		string k = carNo.ToString () + "col";
 
 		if (PlayerPrefs.HasKey(k)) {
-			float[] c = new float[4];
-			c = PlayerPrefsX.GetFloatArray (k);
+			float[] c = PlayerPrefsX.GetFloatArray (k);
 			LiveryMat.color = new Color (c [0], c [1], c [2], c [3]);
 
 		}
@@ -185,8 +184,7 @@ public class Statistics : MonoBehaviour {
 
 	public void improveSpeed()
 	{
-		int improveWhichField = 0;
-		improveValues (improveWhichField);
+		improveValues (0);
 		// This sets the bar to gainSpeed.
 		currentSpeed.value += gainSpeed-currentSpeed.value;
 
@@ -194,8 +192,7 @@ public class Statistics : MonoBehaviour {
 	}
 	public void improveAcceleration()
 	{
-		int improveWhichField = 1;
-		improveValues (improveWhichField);
+		improveValues (1);
 		currentAcce.value += gainAcc-currentAcce.value;
 
 		upgradeGainValues ();
@@ -203,8 +200,7 @@ public class Statistics : MonoBehaviour {
 	}
 	public void improveNitro()
 	{
-		int improveWhichField = 2;
-		improveValues (improveWhichField);
+		improveValues (2);
 		currentNitro.value += gainNitro-currentNitro.value ;
 
 		upgradeGainValues ();

@@ -110,9 +110,7 @@ public class loadingMenuHandler : MonoBehaviour {
         // must hold at least three values.
         if (PlayerPrefs.HasKey(MenuUIAnimator.levelNumber.ToString()))
         {
-            int[] stars = new int[3];
-
-            stars = PlayerPrefsX.GetIntArray(MenuUIAnimator.levelNumber.ToString());
+            int[] stars = PlayerPrefsX.GetIntArray(MenuUIAnimator.levelNumber.ToString());
 
             for (int i = 0; i < 3; i++)
             {

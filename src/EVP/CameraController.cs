@@ -66,9 +66,7 @@ public class CameraController : MonoBehaviour
 			engVolRedux = 0.5f;
 		}
 
-		FlareLayer[] flayers = GetComponentsInChildren<FlareLayer> ();
-		lays = new FlareLayer[flayers.Length];
-		lays = flayers;
+		lays = GetComponentsInChildren<FlareLayer> ();
 		for (int i = 0; i < lays.Length; i++) {
 			lays [i].enabled = false;
 		}
@@ -85,8 +83,6 @@ public class CameraController : MonoBehaviour
 		// Halos are collected only in build index 3, and Update reads them only in that same
 		// scene.
 		if (SceneManager.GetActiveScene ().buildIndex == 3) {
-			int count = GameObject.FindGameObjectsWithTag ("halo").Length;
-			halos = new GameObject[count];
 			halos = GameObject.FindGameObjectsWithTag ("halo");
 		}
 

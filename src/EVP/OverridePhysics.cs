@@ -80,17 +80,14 @@ namespace EVP
 			
 			// The upgrade key is the car number plus "up"; the stored int array holds the speed,
 			// acceleration and nitro levels, and nitro level 1 is no upgrade.
-			int tempcarNumber = gameObject.GetComponent<RaceColorChanger>().thisCarNumber-1;
-			string isUp = (tempcarNumber+1).ToString() + "up";
+			string isUp = gameObject.GetComponent<RaceColorChanger>().thisCarNumber.ToString() + "up";
 				
 			// Nitro drain factor drops linearly with upgrade level. Example: nitroMaths 2000 and
 			// 5000 give diff 0.1 per level, so nitro level 3 gives 1 - 0.2 - 0.2 = 0.6.
 			float diff = (nitroMaths[1]-nitroMaths[0])/30000;
 		
-			int[] tempInt = new int[3];
-
 			if(PlayerPrefs.HasKey(isUp)){
-				tempInt = PlayerPrefsX.GetIntArray(isUp);
+				int[] tempInt = PlayerPrefsX.GetIntArray(isUp);
 					if(tempInt[2] !=1){
 							nitroModifier = 1-nitroMaths[0]/10000-((tempInt[2]-1)*diff);
 					}
@@ -313,7 +310,7 @@ namespace EVP
 						destrLabel.GetComponents<UITweener> () [3].ResetToBeginning ();
 						destrLabel.GetComponents<UITweener> () [2].PlayForward ();
 						destrLabel.GetComponents<UITweener> () [3].PlayForward ();
-						GetComponent<OverridePhysics>().ShowingBonuses--;
+						ShowingBonuses--;
 					}
 				}
 			
@@ -437,7 +434,7 @@ namespace EVP
 				edgeLabel.GetComponents<UITweener> () [3].ResetToBeginning ();
 				edgeLabel.GetComponents<UITweener> () [2].PlayForward ();
 				edgeLabel.GetComponents<UITweener> () [3].PlayForward ();
-				GetComponent<OverridePhysics>().ShowingBonuses--;
+				ShowingBonuses--;
 			}
 						
 			
