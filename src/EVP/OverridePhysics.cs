@@ -80,16 +80,16 @@ namespace EVP
 			
 			// The upgrade key is the car number plus "up"; the stored int array holds the speed,
 			// acceleration and nitro levels, and nitro level 1 is no upgrade.
-			string isUp = gameObject.GetComponent<RaceColorChanger>().thisCarNumber.ToString() + "up";
+			string upgradeKey = gameObject.GetComponent<RaceColorChanger>().thisCarNumber.ToString() + "up";
 				
 			// Nitro drain factor drops linearly with upgrade level. Example: nitroMaths 2000 and
 			// 5000 give diff 0.1 per level, so nitro level 3 gives 1 - 0.2 - 0.2 = 0.6.
 			float diff = (nitroMaths[1]-nitroMaths[0])/30000;
 		
-			if(PlayerPrefs.HasKey(isUp)){
-				int[] tempInt = PlayerPrefsX.GetIntArray(isUp);
-					if(tempInt[2] !=1){
-							nitroModifier = 1-nitroMaths[0]/10000-((tempInt[2]-1)*diff);
+			if(PlayerPrefs.HasKey(upgradeKey)){
+				int[] upgradeLevels = PlayerPrefsX.GetIntArray(upgradeKey);
+					if(upgradeLevels[2] !=1){
+							nitroModifier = 1-nitroMaths[0]/10000-((upgradeLevels[2]-1)*diff);
 					}
 					else{
 						nitroModifier = 1-nitroMaths[0]/10000;
