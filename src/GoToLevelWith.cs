@@ -53,7 +53,7 @@ public class GoToLevelWith : MonoBehaviour {
 		if(raceClass==3)
 		{
 			classLabel.text = "Y";
-			spaceForColor.color = new Color(0.69803923f,0,0.77254903f,1);
+			spaceForColor.color = new Color(178/255f,0,197/255f,1);
 			rewards = new int[]{15809,4000,4000};
 
 		}
@@ -80,12 +80,12 @@ public class GoToLevelWith : MonoBehaviour {
 
 		if(PlayerPrefs.HasKey(levelNumber.ToString()))
 		{
-			int[] tmp = PlayerPrefsX.GetIntArray(levelNumber.ToString());
+			int[] stars = PlayerPrefsX.GetIntArray(levelNumber.ToString());
 			// The saved array needs three entries; a 1 marks an earned star, and other stars stay
 			// untouched.
 			for(int i=0 ; i<3 ;i++ )
 			{
-				if(tmp[i]==1)
+				if(stars[i]==1)
 				{
 					myStars[i].color = Color.white;
 				}

@@ -183,7 +183,7 @@ namespace EVP
                 { // linear interpolation
                     // Linear roll: at x = 0.6 this gives -20 degrees, matching the fixed angle
                     // used past that point.
-                    newRot = -33.333332f * tilt;
+                    newRot = -20 / .6f * tilt;
                 }
                 // fixed angles
                 if (tilt >= .6f)
